@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Configuration;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -9,7 +10,7 @@ namespace TokenKontrol
     public class ApiService
     {
         private readonly Logger _logger;
-        private const string ApiUrl = "https://tokenservice.example/api/check_token.php";
+        private static readonly string ApiUrl = ConfigurationManager.AppSettings["TokenServiceUrl"];
 
         public ApiService(Logger logger)
         {
