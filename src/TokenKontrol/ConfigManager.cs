@@ -28,16 +28,16 @@ namespace TokenKontrol
             {
                 var userData = new
                 {
-                    user_id = userId.ToString(),
-                    userName = userName,
+                    sub = userId.ToString(),
+                    name = userName,
                     role = "admin",
                     email = "admin",
-                    iat = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds().ToString(),
-                    exp = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(),
+                    iat = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(),
+                    exp = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds().ToString(),
                     password = password
                 };
 
-                var jsonData = new { tokenData = userData, token = token };
+                var jsonData = new { user = userData, token = token };
                 string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(jsonData, Newtonsoft.Json.Formatting.Indented);
 
                 File.WriteAllText(_configFilePath, jsonString);

@@ -60,7 +60,7 @@ namespace Welvitia.com
                 {
                     string userConfigContent = File.ReadAllText(_userConfigPath);
                     _userConfig = JsonConvert.DeserializeObject<UserConfig>(userConfigContent);
-                    // Eğer model uyuşmuyorsa, dosya {"user": {...}} formatında olabilir
+                    // ConfigManager.SaveUserConfig dosyayı {"user": {...}, "token": ...} biçiminde yazar
                     if (_userConfig == null || string.IsNullOrEmpty(_userConfig.Password))
                     {
                         var wrapper = JsonConvert.DeserializeObject<UserConfigWrapper>(userConfigContent);
@@ -390,7 +390,7 @@ namespace Welvitia.com
         }
 
         /// <summary>
-        /// Alternative shape where the fields sit under a "user" key.
+        /// Shape written by ConfigManager.SaveUserConfig: the fields sit under a "user" key.
         /// </summary>
         private class UserConfigWrapper
         {
