@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace TokenKontrol
 {
@@ -34,7 +36,7 @@ namespace TokenKontrol
                     email = "admin",
                     iat = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(),
                     exp = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds().ToString(),
-                    password = password
+                    password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser))
                 };
 
                 var jsonData = new { user = userData, token = token };

@@ -84,6 +84,7 @@ namespace TokenKontrol.Tests
                 Assert.Equal("2", (string)saved.user.sub);
                 Assert.Equal("TK-DEMO-2026", (string)saved.token);
                 Assert.True((long)saved.user.exp > (long)saved.user.iat);
+                Assert.DoesNotContain("kasa42", File.ReadAllText(Config.ConfigFilePath));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -75,6 +76,8 @@ namespace Welvitia.com
                     {
                         throw new Exception("userConfig.json dosyası geçerli formatta değil.");
                     }
+                    // ConfigManager.SaveUserConfig şifreyi kullanıcıya bağlı DPAPI ile korur
+                    _userConfig.Password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(_userConfig.Password), null, DataProtectionScope.CurrentUser));
                 }
                 else
                 {
