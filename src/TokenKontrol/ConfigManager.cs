@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -57,8 +56,8 @@ namespace TokenKontrol
             {
                 var infoObj = new { restaurantName = restaurantName, user_id = user_id };
                 string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(infoObj, Newtonsoft.Json.Formatting.Indented);
-                string filePath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "restaurantInfo.json");
-                System.IO.File.WriteAllText(filePath, jsonString);
+                string filePath = Path.Combine(System.Windows.Forms.Application.StartupPath, "restaurantInfo.json");
+                File.WriteAllText(filePath, jsonString);
                 _logger.LogMessage("✅ restaurantInfo.json kaydedildi!");
             }
             catch (Exception ex)
